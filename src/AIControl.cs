@@ -44,7 +44,7 @@ public class AIControl : MonoBehaviour
             {
                 if (GameManager.gameManager.maxUpgradeLevel > myProperties.playerProp.ReloadSpeed)
                 {
-                    myProperties.IncreaseReloadSpeed();
+                    myProperties.IncreaseReloadSpeed(1);
                     break;
                 }
                 continue;
@@ -53,7 +53,7 @@ public class AIControl : MonoBehaviour
             {
                 if (GameManager.gameManager.maxUpgradeLevel > myProperties.playerProp.GunPower)
                 {
-                    myProperties.IncreaseGunPower();
+                    myProperties.IncreaseGunPower(1);
                     break;
                 }
                 continue;
@@ -62,7 +62,7 @@ public class AIControl : MonoBehaviour
             {
                 if (GameManager.gameManager.maxUpgradeLevel > myProperties.playerProp.HealthPoint)
                 {
-                    myProperties.IncreaseHealthPoint();
+                    myProperties.IncreaseHealthPoint(1);
                     break;
                 }
                 continue;
@@ -71,7 +71,7 @@ public class AIControl : MonoBehaviour
             {
                 if (GameManager.gameManager.maxUpgradeLevel > myProperties.playerProp.HitPower)
                 {
-                    myProperties.IncreaseHitPower();
+                    myProperties.IncreaseHitPower(1);
                     break;
                 }
                 continue;
@@ -80,7 +80,7 @@ public class AIControl : MonoBehaviour
             {
                 if (GameManager.gameManager.maxUpgradeLevel > myProperties.playerProp.MovingSpeed)
                 {
-                    myProperties.IncreaseMovingSpeed();
+                    myProperties.IncreaseMovingSpeed(1);
                     break;
                 }
                 continue;
@@ -89,7 +89,7 @@ public class AIControl : MonoBehaviour
             {
                 if (GameManager.gameManager.maxUpgradeLevel > myProperties.playerProp.ShotRange)
                 {
-                    myProperties.IncreaseShotRange();
+                    myProperties.IncreaseShotRange(1);
                     break;
                 }
                 continue;

@@ -3,6 +3,7 @@ using UnityEngine;
 using DG.Tweening;
 using TMPro;
 using PELNOTEC;
+using SAL;
 
 /// <summary>
 /// Runs the game's tweens and coroutines for cannons, sinking, UI fades, camera zoom and experience

@@ -584,7 +584,7 @@ public class BaseShipModel : MonoBehaviour
         {
             var xp = other.GetComponent<XpInfo>();
             float health = 0;
-            if (xp.xpType == EnumManager.XpType.XpSmall)
+            if (xp.xpType == EnumManager.XpType.SmalXp)
             {
                 health = GameManager.gameManager.smallXpHealth;
                 GameManager.XpSmallPool.DestroyObject(other.gameObject, GameManager.gameManager.xpAnimTime);
