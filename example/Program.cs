@@ -141,7 +141,8 @@ public static class Program
         s.AppendLine("camera: " + cam.transform.position + ", field of view " + cam.fieldOfView.ToString("0.0"));
         foreach (AIControl ai in UnityEngine.Object.FindObjectsOfType<AIControl>())
             s.AppendLine("ai: " + Ship(ai.GetComponent<BaseShipModel>()) + ", state " + ai.GetComponent<StateController>().currentState.name);
-        s.AppendLine("pickups: " + UnityEngine.Object.FindObjectsOfType<XpInfo>().Length);
+        s.AppendLine("pickups: " + UnityEngine.Object.FindObjectsOfType<XpInfo>().Length + ", balls in flight: " + UnityEngine.Object.FindObjectsOfType<Bullet>().Length);
+        s.AppendLine("effects: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<ParticleSystem>().Where(p => p.isPlaying || p.transform.parent == null).GroupBy(p => p.name.Replace("(Clone)", "")).Select(g => g.Key + " x" + g.Count())));
         s.Append("fps: " + string.Join(" ", Engine.Labels));
         return s.ToString();
     }

@@ -173,6 +173,13 @@ public static class Scene
         return o;
     }
 
+    static GameObject Effect(string name)
+    {
+        GameObject o = Prefab(name);
+        o.AddComponent<ParticleSystem>();
+        return o;
+    }
+
     static void BuildPrefabs(PrefabManager prefab)
     {
         prefab.bullet = Prefab("Bullet", "Bullet");
@@ -190,10 +197,10 @@ public static class Scene
         prefab.shipHealthBar = Prefab("HealthBar");
         Child(prefab.shipHealthBar, "Bar", Vector3.zero).AddComponent<SpriteRenderer>();
         Child(prefab.shipHealthBar, "Name", Vector3.zero).AddComponent<TextMeshPro>();
-        prefab.waterSplash = Prefab("WaterSplash");
-        prefab.destruction = Prefab("Destruction");
-        prefab.damaged = Prefab("Damaged");
-        prefab.deadShipSplash = Prefab("DeadShipSplash");
+        prefab.waterSplash = Effect("WaterSplash");
+        prefab.destruction = Effect("Destruction");
+        prefab.damaged = Effect("Damaged");
+        prefab.deadShipSplash = Effect("DeadShipSplash");
 
         // Ships sail along their right axis and fire broadsides along forward and back.
         PrefabManager.ShipClass ships = new PrefabManager.ShipClass();

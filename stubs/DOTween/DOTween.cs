@@ -41,7 +41,7 @@ public abstract class Tween
             onStepComplete?.Invoke();
             if (!Active) return -1;
             if (loops >= 0 && doneLoops >= loops) { complete = true; onComplete?.Invoke(); return left; }
-            if (left >= dt) return -1; // an endless loop of zero length: one cycle a frame
+            if (loops < 0 && left >= dt) return -1; // an endless loop of zero length: one cycle a frame
             CycleStart(false);
             dt = left;
         }
