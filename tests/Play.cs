@@ -34,6 +34,19 @@ static class Play
         Engine.Errors.Clear();
     }
 
+    /// <summary>
+    /// What the game printed while act ran.
+    /// </summary>
+    public static string Output(System.Action act)
+    {
+        TextWriter console = System.Console.Out;
+        StringWriter output = new StringWriter();
+        System.Console.SetOut(output);
+        try { act(); }
+        finally { System.Console.SetOut(console); }
+        return output.ToString();
+    }
+
     public static string Do(string line)
     {
         return Program.Command(line.Split(' '), line);

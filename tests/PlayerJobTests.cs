@@ -10,16 +10,6 @@ using Xunit;
 /// </summary>
 public class PlayerJobTests
 {
-    static string Output(System.Action act)
-    {
-        TextWriter console = Console.Out;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        try { act(); }
-        finally { Console.SetOut(console); }
-        return output.ToString();
-    }
-
     [Fact]
     public void StartMakesTheNamedSloopAndGivesBackKeptXp()
     {
@@ -165,7 +155,7 @@ public class PlayerJobTests
         Assert.True(Play.Prefab.upgradePanel.activeSelf);
         Properties skills = sloop.GetComponent<PlayerProperties>().playerProp;
 
-        string log = Output(() => Play.Do("click SelectShip Medium"));
+        string log = Play.Output(() => Play.Do("click SelectShip Medium"));
         Engine.Run(1);
         BaseShipModel medium = Play.Player;
         Assert.Contains("UpgradeShip {type=5}", log);
@@ -188,7 +178,7 @@ public class PlayerJobTests
         BaseShipModel player = Play.Start();
         Play.Do("click TextXp 20");
         Engine.Run(1);
-        string log = Output(() => { player.Hit(1000, null); Engine.Step(); });
+        string log = Play.Output(() => { player.Hit(1000, null); Engine.Step(); });
 
         Assert.Contains("blank interstitial shown", log);
         foreach (string e in new[] { "ShowInterstitial", "DeadShipTime {time=0}", "DeadShipTimeInMinutes", "DeadShipLevel {level=5}", "DeadTypeShip {type=1}" })
@@ -247,7 +237,7 @@ public class PlayerJobTests
     [Fact]
     public void AdsAnalyticsAndFpsRunFromTheStart()
     {
-        string log = Output(() => Play.Load());
+        string log = Play.Output(() => Play.Load());
         Assert.Contains("[Facebook] ActivateApp", log);
         Assert.True(AdsManager.instance.interstitial.IsLoaded());
 
