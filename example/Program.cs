@@ -15,7 +15,7 @@ public static class Program
         Scene.Register();
         Engine.LoadScene(0);
         Engine.Step();
-        Console.WriteLine("Commands: name TEXT, start, joystick X Y, key space down|up, fire down|up, click BUTTON [ARG], wait SECONDS, show, quit");
+        Console.WriteLine("Commands: name TEXT, start, joystick X Y, key space down|up, fire down|up, click BUTTON [ARG], app pause|resume, wait SECONDS, show, quit");
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -76,6 +76,9 @@ public static class Program
                 string clicked = Click(words, prefab, ui);
                 Engine.Step();
                 return clicked;
+            case "app":
+                Engine.Pause(words[1] == "pause");
+                return "app " + words[1];
             case "wait":
                 Engine.Run(float.Parse(words[1]));
                 return "waited " + words[1] + " s";

@@ -239,6 +239,7 @@ public class PlayerJobTests
     {
         string log = Play.Output(() => Play.Load());
         Assert.Contains("[Facebook] ActivateApp", log);
+        Assert.Contains("[Facebook] ActivateApp", Play.Output(() => Play.Do("app resume")));
         Assert.True(AdsManager.instance.interstitial.IsLoaded());
 
         AdsManager.instance.ShowInterstitial();

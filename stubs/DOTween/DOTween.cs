@@ -12,7 +12,7 @@ public delegate T DOGetter<out T>();
 public delegate void DOSetter<in T>(T value);
 public delegate void TweenCallback();
 
-public enum Ease { Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic }
+public enum Ease { Linear, OutQuad }
 
 public abstract class Tween
 {
@@ -86,19 +86,7 @@ public class Tweener : Tween
         return (float)Math.Max(0, elapsed - duration);
     }
 
-    float Ratio(float t) => curve != null ? curve.Evaluate(t) : ease switch
-    {
-        Ease.Linear => t,
-        Ease.InSine => 1 - MathF.Cos(t * MathF.PI / 2),
-        Ease.OutSine => MathF.Sin(t * MathF.PI / 2),
-        Ease.InOutSine => (1 - MathF.Cos(t * MathF.PI)) / 2,
-        Ease.InQuad => t * t,
-        Ease.InOutQuad => t < 0.5f ? 2 * t * t : 1 - 2 * (1 - t) * (1 - t),
-        Ease.InCubic => t * t * t,
-        Ease.OutCubic => 1 - (1 - t) * (1 - t) * (1 - t),
-        Ease.InOutCubic => t < 0.5f ? 4 * t * t * t : 1 - 4 * (1 - t) * (1 - t) * (1 - t),
-        _ => t * (2 - t), // OutQuad
-    };
+    float Ratio(float t) => curve != null ? curve.Evaluate(t) : ease == Ease.Linear ? t : t * (2 - t); // else OutQuad
 }
 
 // Plays its tweens one after another; each loop restarts them, and each reads its start value again.
@@ -170,13 +158,6 @@ public static class DOTween
     public static Sequence Sequence() => Add(new Sequence());
 
     public static void SetTweensCapacity(int tweenersCapacity, int sequencesCapacity) { }
-
-    // Kills every running tween, e.g. between tests.
-    public static void KillAll(bool complete = false)
-    {
-        foreach (Tween t in running.ToArray()) t.Stop(complete);
-        running.Clear();
-    }
 }
 
 public static class TweenSettingsExtensions

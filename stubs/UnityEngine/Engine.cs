@@ -88,6 +88,13 @@ namespace UnityEngine
             if (sceneRequest >= 0) LoadScene(sceneRequest);
         }
 
+        /// <summary>The app goes to the background (true) or comes back (false).</summary>
+        public static void Pause(bool paused)
+        {
+            foreach (var b in behaviours.ToArray())
+                if (b.awoken && !b.destroyed && b.go.activeInHierarchy) Send(b, "OnApplicationPause", paused);
+        }
+
         static void ForEachRunning(string message)
         {
             for (int i = 0; i < behaviours.Count; i++)
