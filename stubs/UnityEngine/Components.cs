@@ -71,7 +71,6 @@ namespace UnityEngine
             if (index >= weights.Length) Array.Resize(ref weights, index + 1);
             weights[index] = value;
         }
-        public float GetBlendShapeWeight(int index) => index >= 0 && index < weights.Length ? weights[index] : 0;
     }
 
     public class SpriteRenderer : Renderer
@@ -98,20 +97,17 @@ namespace UnityEngine
             tags = new Dictionary<string, string>(source.tags);
         }
         public void SetOverrideTag(string tag, string value) => tags[tag] = value;
-        public string GetTag(string tag, bool searchFallbacks, string defaultValue = "") =>
-            tags.TryGetValue(tag, out var v) ? v : defaultValue;
     }
 
     public class Sprite : Object { }
 
     public class TextAsset : Object
     {
-        public TextAsset() : this("") { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
     }
 
-    /// <summary>Keeps its settings; nothing is simulated. Playing lasts until Stop or deactivation.</summary>
+    /// <summary>Keeps its settings; nothing is simulated. Playing lasts until deactivation.</summary>
     public class ParticleSystem : Component
     {
         MinMaxCurve lifetime = new MinMaxCurve(5), rate = new MinMaxCurve(10);
@@ -122,7 +118,6 @@ namespace UnityEngine
         public EmissionModule emission => new EmissionModule(this);
         public bool isPlaying => playing && gameObject.activeInHierarchy;
         public void Play() => playing = true;
-        public void Stop() => playing = false;
 
         public struct MainModule
         {
@@ -163,7 +158,7 @@ namespace UnityEngine
         public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 
-    public enum KeyCode { None, Space, Return, Escape, LeftArrow, RightArrow, UpArrow, DownArrow, A, D, S, W }
+    public enum KeyCode { None, Space }
 
     public static class Input
     {
@@ -193,7 +188,6 @@ namespace UnityEngine
     /// <summary>Labels are not drawn: their texts are kept in Engine.Labels.</summary>
     public static class GUI
     {
-        public static void Label(Rect position, string text) => Engine.Labels.Add(text);
         public static void Label(Rect position, string text, GUIStyle style) => Engine.Labels.Add(text);
     }
 

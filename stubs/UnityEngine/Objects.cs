@@ -12,7 +12,6 @@ namespace UnityEngine
         [NonSerialized] internal bool destroyed;
 
         public virtual string name { get => objectName; set => objectName = value; }
-        public int GetInstanceID() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 
         // A destroyed object compares equal to null and converts to false, as in Unity.
         public static implicit operator bool(Object o) => !(o is null) && !o.destroyed;
