@@ -96,6 +96,8 @@ public static class Program
         int skill = Array.IndexOf(names, words[1]);
         if (skill >= 0)
         {
+            if (!MenuOpen(prefab))
+                return "the level-up menu is not open";
             if (!skills[skill].interactable)
                 return words[1] + " is locked";
             typeof(UILevelManager).GetMethod(words[1]).Invoke(ui, null);
@@ -137,7 +139,7 @@ public static class Program
         s.AppendLine();
         GameObject[] panels = { prefab.upgradePanel, prefab.shortUpgradePanel, prefab.mediumUpgradePanel, prefab.longUpgradePanel };
         GameObject panel = panels.FirstOrDefault(p => p.activeSelf);
-        s.AppendLine("level-up menu: " + (prefab.animationObje.anchoredPosition.y < 50 ? "open" : "closed") + ", ship panel: " + (panel == null ? "none" : panel.name + " (" + string.Join(", ", Enumerable.Range(0, panel.transform.childCount).Select(i => panel.transform.GetChild(i).GetComponent<GetEnum>().type)) + ")"));
+        s.AppendLine("level-up menu: " + (MenuOpen(prefab) ? "open" : "closed") + ", ship panel: " + (panel == null ? "none" : panel.name + " (" + string.Join(", ", Enumerable.Range(0, panel.transform.childCount).Select(i => panel.transform.GetChild(i).GetComponent<GetEnum>().type)) + ")"));
         s.AppendLine("banner: " + (prefab.upgradeImage.activeSelf ? prefab.upgradeText.text : "none"));
         s.AppendLine("scoreboard: " + string.Join(" | ", prefab.scoreBoardTexts.Where(t => t.text != "").Select(t => t.text + (t.color == Color.yellow ? " (yellow)" : ""))));
         Camera cam = prefab.cam;
@@ -148,6 +150,11 @@ public static class Program
         s.AppendLine("effects: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<ParticleSystem>().Where(p => p.isPlaying || p.transform.parent == null).GroupBy(p => p.name.Replace("(Clone)", "")).Select(g => g.Key + " x" + g.Count())));
         s.Append("fps: " + string.Join(" ", Engine.Labels));
         return s.ToString();
+    }
+
+    static bool MenuOpen(PrefabManager prefab)
+    {
+        return prefab.animationObje.anchoredPosition.y < 50;
     }
 
     static string Ship(BaseShipModel ship)

@@ -132,17 +132,17 @@ public class PlayerJobTests
         Assert.True(Play.Prefab.upgradeImage.activeSelf);
 
         Play.Do("click RangeButton");
-        Play.Do("click HealthButton");
-        Play.Do("click MoveSpeedButton");
-        Engine.Run(2.5f);
-        Assert.Equal(100, Play.Prefab.animationObje.anchoredPosition.y);
-        Assert.False(Play.Prefab.upgradeImage.activeSelf);
-        Assert.Equal(Play.Game.fieldOfView + Play.Game.rangeView, Play.Prefab.cam.fieldOfView, 2);
-
         player.GetComponent<PlayerProperties>().playerProp.ReloadSpeed = 5;
         Play.Do("click ReloadButton");
         Assert.False(Play.Prefab.ReloadButton.interactable);
         Assert.Equal("ReloadButton is locked", Play.Do("click ReloadButton"));
+
+        Play.Do("click HealthButton");
+        Engine.Run(2.5f);
+        Assert.Equal(100, Play.Prefab.animationObje.anchoredPosition.y);
+        Assert.False(Play.Prefab.upgradeImage.activeSelf);
+        Assert.Equal(Play.Game.fieldOfView + Play.Game.rangeView, Play.Prefab.cam.fieldOfView, 2);
+        Assert.Equal("the level-up menu is not open", Play.Do("click MoveSpeedButton"));
     }
 
     [Fact]
