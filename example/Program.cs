@@ -91,14 +91,13 @@ public static class Program
 
     static string Click(string[] words, PrefabManager prefab, UILevelManager ui)
     {
-        Button[] skills = { prefab.DamageButton, prefab.ChargeButton, prefab.HealthButton, prefab.SpeedButton, prefab.RangeButton, prefab.ReloadButton };
         string[] names = { "GunPowerButton", "HitPowerButton", "HealthButton", "MoveSpeedButton", "RangeButton", "ReloadButton" };
         int skill = Array.IndexOf(names, words[1]);
         if (skill >= 0)
         {
             if (!MenuOpen(prefab))
                 return "the level-up menu is not open";
-            if (!skills[skill].interactable)
+            if (!SkillButtons(prefab)[skill].interactable)
                 return words[1] + " is locked";
             typeof(UILevelManager).GetMethod(words[1]).Invoke(ui, null);
             return "clicked " + words[1];
@@ -133,7 +132,7 @@ public static class Program
         s.Append("skills:");
         string[] names = { "Damage", "Charge", "Health", "Speed", "Range", "Reload" };
         Image[][] pips = { prefab.Damage, prefab.Charge, prefab.Health, prefab.Speed, prefab.Range, prefab.Reload };
-        Button[] skills = { prefab.DamageButton, prefab.ChargeButton, prefab.HealthButton, prefab.SpeedButton, prefab.RangeButton, prefab.ReloadButton };
+        Button[] skills = SkillButtons(prefab);
         for (int i = 0; i < names.Length; i++)
             s.Append(" " + names[i] + " " + pips[i].Count(p => p.sprite == prefab.ActiveSprite) + (skills[i].interactable ? "" : " (locked)"));
         s.AppendLine();
@@ -150,6 +149,14 @@ public static class Program
         s.AppendLine("effects: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<ParticleSystem>().Where(p => p.isPlaying || p.transform.parent == null).GroupBy(p => p.name.Replace("(Clone)", "")).Select(g => g.Key + " x" + g.Count())));
         s.Append("fps: " + string.Join(" ", Engine.Labels));
         return s.ToString();
+    }
+
+    /// <summary>
+    /// The six skill buttons, in the order of the names Click and Show give them.
+    /// </summary>
+    static Button[] SkillButtons(PrefabManager prefab)
+    {
+        return new[] { prefab.DamageButton, prefab.ChargeButton, prefab.HealthButton, prefab.SpeedButton, prefab.RangeButton, prefab.ReloadButton };
     }
 
     static bool MenuOpen(PrefabManager prefab)
