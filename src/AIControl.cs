@@ -33,8 +33,8 @@ public class AIControl : MonoBehaviour
             StateShipChannge();
         }
 
-        // Picks values 0 to 5 until one names a stat below the cap; if all six are at
-        // maxUpgradeLevel, no branch breaks and the loop never ends.
+        // Picks values 0 to 5 until one names a stat below the cap; once all six are at
+        // maxUpgradeLevel the point is not spent.
         myProperties = GetComponent<PlayerProperties>();
         int randItem = 0;
         do
@@ -95,7 +95,8 @@ public class AIControl : MonoBehaviour
                 continue;
             }
         }
-        while (true);
+        while (GameManager.gameManager.maxUpgradeLevel > Mathf.Min(myProperties.playerProp.ReloadSpeed, myProperties.playerProp.GunPower, myProperties.playerProp.HealthPoint,
+            myProperties.playerProp.HitPower, myProperties.playerProp.MovingSpeed, myProperties.playerProp.ShotRange));
     }
 
     #region ShipChannge

@@ -315,13 +315,14 @@ public class AnimationManager : MonoBehaviour
     #region MatarialColorChangeWithLoop
 
     /// <summary>
-    /// Loops forever until MatSeqKill is called.
+    /// Loops forever until MatSeqKill is called. A loop still running, left from a replaced ship,
+    /// is killed first, so only one loop runs and MatSeqKill reaches it.
     /// </summary>
     public void MatarialColorChangeLoop(Material mat, Color color, float time)
     {
-        if (matSequence != null)
+        if (matSequenceLoop != null)
         {
-            return;
+            matSequenceLoop.Kill();
         }
 
         matSequenceLoop = DOTween.Sequence();

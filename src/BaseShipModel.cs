@@ -117,9 +117,8 @@ public class BaseShipModel : MonoBehaviour
         reloadTime += totalProp.ReloadSpeed * Time.deltaTime * GameManager.gameManager.shipReloadFactor;
         if (fireSpeedBoost > 1)
         {
-            // The boost decays by one fifth per second of fixed time but uses fixedDeltaTime
-            // inside Update, so the actual decay rate depends on frame rate. It is clamped at 1.
-            fireSpeedBoost -= Time.fixedDeltaTime / 5;
+            // The boost decays by one fifth per second. It is clamped at 1.
+            fireSpeedBoost -= Time.deltaTime / 5;
             if (fireSpeedBoost < 1)
                 fireSpeedBoost = 1;
         }
@@ -299,7 +298,7 @@ public class BaseShipModel : MonoBehaviour
                 }
                 // Turning sharply bleeds off speed. Speed never drops to zero here, so the ship
                 // keeps creeping while it turns.
-                if (Mathf.Abs(yRotation - transform.eulerAngles.y) > totalProp.RotateSpeed * 2)
+                if (Mathf.Abs(Mathf.DeltaAngle(yRotation, transform.eulerAngles.y)) > totalProp.RotateSpeed * 2)
                 {
                     currentSpeed -= GameManager.gameManager.shipRotateSlow;
                     if (currentSpeed < 0)
@@ -620,10 +619,10 @@ public class BaseShipModel : MonoBehaviour
             if (lastTouch != other.gameObject)
             {
                 // Ram damage applies only when the hit lands within 80 degrees of our heading. The
-                // target passes itself as o, so its kill XP goes back to the target.
+                // rammer passes itself as o, so a ram kill's XP goes to the rammer.
                 if (Vector3.Angle(-other.contacts[0].normal, transform.right) < 80)
                 {
-                    other.transform.GetComponent<BaseShipModel>().Hit(totalProp.HitPower, other.gameObject);
+                    other.transform.GetComponent<BaseShipModel>().Hit(totalProp.HitPower, gameObject);
                 }
 
                 if (GetComponent<StateController>())

@@ -54,9 +54,7 @@ public class LookDecision : Decision
             {
                 controller.lastGoPos = shipXP.transform.position- controller.transform.position;
                 angle = Vector3.Angle(controller.lastGoPos, controller.transform.right);
-                // This measures from a direction to a position, so the result depends on where the
-                // ship is in the world and is not the distance to the pickup.
-                distance = Vector3.Distance(controller.lastGoPos, controller.transform.position);
+                distance = controller.lastGoPos.magnitude;
                 // A pickup almost straight abeam cannot be reached by turning, so the ship goes
                 // along its right side instead.
                 if (angle < 110 && angle > 70 && distance < 3)
@@ -86,7 +84,7 @@ public class LookDecision : Decision
         {
             pos = ShortestXp(xpObjects, controller.transform);
             angle = Vector3.Angle(pos, controller.transform.right);
-            distance = Vector3.Distance(pos, controller.transform.position);
+            distance = pos.magnitude;
 
 
             if (angle < 110 && angle > 70 && distance < 3)

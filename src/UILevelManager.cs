@@ -80,31 +80,37 @@ public class UILevelManager : MonoBehaviour
 
     public void GunPowerButton()
     {
+        if (upgradeLevelCount == 0) return;
         properties.IncreaseGunPower(1);
         UpgradeLevelCountUpdate(PrefabManager.prefabManager.damageColor, "Damage Upgraded");
     }
     public void HitPowerButton()
     {
+        if (upgradeLevelCount == 0) return;
         properties.IncreaseHitPower(1);
         UpgradeLevelCountUpdate(PrefabManager.prefabManager.chargeColor, "Charge Upgraded");
     }
     public void HealthButton()
     {
+        if (upgradeLevelCount == 0) return;
         properties.IncreaseHealthPoint(1);
         UpgradeLevelCountUpdate(PrefabManager.prefabManager.healthColor, "Health Upgraded");
     }
     public void MoveSpeedButton()
     {
+        if (upgradeLevelCount == 0) return;
         properties.IncreaseMovingSpeed(1);
         UpgradeLevelCountUpdate(PrefabManager.prefabManager.speedColor, "Speed Upgraded");
     }
     public void RangeButton()
     {
+        if (upgradeLevelCount == 0) return;
         properties.IncreaseShotRange(1);
         UpgradeLevelCountUpdate(PrefabManager.prefabManager.rangeColor, "Range Upgraded");
     }
     public void ReloadButton()
     {
+        if (upgradeLevelCount == 0) return;
         properties.IncreaseReloadSpeed(1);
         UpgradeLevelCountUpdate(PrefabManager.prefabManager.reloadColor, "Reload Upgraded");
     }

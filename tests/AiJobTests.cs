@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -80,6 +81,12 @@ public class AiJobTests
         Assert.Same(points, ship.GetComponent<PlayerProperties>().playerProp);
         Assert.Equal(4, Spent());
         Assert.NotNull(ship.GetComponent<StateController>().currentState.actions);
+
+        points.GunPower = points.HitPower = points.HealthPoint = points.MovingSpeed = points.ShotRange = points.ReloadSpeed = Play.Game.maxUpgradeLevel;
+        Thread levelUp = new Thread(() => ship.GetXP(10)) { IsBackground = true };
+        levelUp.Start();
+        Assert.True(levelUp.Join(5000));
+        Assert.Equal(6 * Play.Game.maxUpgradeLevel, Spent());
     }
 
     [Fact]
@@ -93,6 +100,14 @@ public class AiJobTests
         Engine.Step();
         Assert.Equal(rammed.totalProp.HealthPoint - ram.totalProp.HitPower, rammed.currentHealthPoint, 0);
         Assert.Equal(ram.totalProp.HealthPoint, ram.currentHealthPoint);
+
+        ram.transform.position = new Vector3(-20, 0, 0);
+        Engine.Run(2.1f);
+        rammed.currentHealthPoint = 1;
+        ram.transform.rotation = rammed.transform.rotation;
+        ram.transform.position = rammed.transform.position - rammed.transform.right * 1.5f;
+        Engine.Step();
+        Assert.Equal((int)(10 * Play.Game.killXpFactor), ram.totalXp);
     }
 
     [Fact]

@@ -138,6 +138,8 @@ public class PlayerJobTests
         Assert.Equal("ReloadButton is locked", Play.Do("click ReloadButton"));
 
         Play.Do("click HealthButton");
+        Play.Do("click MoveSpeedButton");
+        Assert.Equal(0, player.GetComponent<PlayerProperties>().playerProp.MovingSpeed);
         Engine.Run(2.5f);
         Assert.Equal(100, Play.Prefab.animationObje.anchoredPosition.y);
         Assert.False(Play.Prefab.upgradeImage.activeSelf);
@@ -154,6 +156,7 @@ public class PlayerJobTests
         Play.Do("click GunPowerButton");
         Assert.True(Play.Prefab.upgradePanel.activeSelf);
         Properties skills = sloop.GetComponent<PlayerProperties>().playerProp;
+        Material sloopFade = sloop.GetComponent<Renderer>().material;
 
         string log = Play.Output(() => Play.Do("click SelectShip Medium"));
         Engine.Run(1);
@@ -165,6 +168,9 @@ public class PlayerJobTests
         Assert.Same(skills, medium.GetComponent<PlayerProperties>().playerProp);
         Assert.Equal(medium.shipProp.GunPower + Play.Game.damageUpgradeAmount, medium.totalProp.GunPower);
         Assert.False(Play.Prefab.upgradePanel.activeSelf);
+        Color fadeLeft = sloopFade.color;
+        Engine.Run(0.1f);
+        Assert.Equal(fadeLeft, sloopFade.color);
 
         Play.Do("click TextXp 45");
         Assert.Equal(10, medium.shipLevel);
